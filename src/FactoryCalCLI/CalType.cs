@@ -1,0 +1,9 @@
+namespace FactoryCalCLI
+{
+    public enum CalType
+    {
+        MatrixRamp,
+        AMD,
+        Cube
+    }
+}

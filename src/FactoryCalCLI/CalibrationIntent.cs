@@ -1,0 +1,13 @@
+namespace FactoryCalCLI
+{
+    public enum CalibrationIntent
+    {
+        OfficeUse,
+        PhotoEditing,
+        VideoEditing,
+        PrePress,
+        Movies,
+        Games,
+        DCI
+    }
+}
