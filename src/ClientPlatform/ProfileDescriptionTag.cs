@@ -5,11 +5,6 @@ using System.Text;
 
 namespace ClientPlatform
 {
-    public interface IDescription_Tag
-    {
-        string Description { get; set; }
-    }
-
     public class ProfileDescriptionTag : ICC_Tag, IDescription_Tag
     {
         private const uint tagType = 0x64657363; // 'desc'

@@ -515,7 +515,7 @@ namespace FactoryCalCLI
 
         public void SetBacklightTime( uint backlightTime )
         {
-            this.BacklightCalibrationTime = 0;
+            this.BacklightCalibrationTime = backlightTime;
         }
 
         /// <summary>
@@ -809,6 +809,11 @@ namespace FactoryCalCLI
 
         public event PropertyChangedEventHandler PropertyChanged;
 
+        public XML_MonitorDBStore( XML_Monitor monitor )
+        {
+            this.MonitorXML = monitor;
+        }
+
         private void XML_MonitorDBStore_SaveRequest( object sender, EventArgs e )
         {
         }
@@ -823,7 +828,7 @@ namespace FactoryCalCLI
 
         public bool DeleteCurrentProfile()
         {
-            return true;
+            return this.MonitorXML.CalibrationPresets.RemoveAll( preset => preset.ProfileID == this.MonitorXML.SelectedProfileID ) > 0;
         }
 
         public UInt32 BacklightMinutes

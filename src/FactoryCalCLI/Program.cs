@@ -35,11 +35,9 @@ namespace FactoryCalCLI
                         {
                             case "/dcd": // unused, for now just check for it
                                 useDcd = true;
-                                i += i;
                                 break;
                             case "/bios": // unused, for now just check for it
                                 useBios = true;
-                                i += i;
                                 break;
                             case "/input":
                                 input = args[i + 1];

@@ -1,0 +1,7 @@
+namespace Cal.CalIO
+{
+    public interface ISpline
+    {
+        double Interpolate(double x);
+    }
+}
