@@ -40,7 +40,7 @@ namespace ClientPlatform
 
     public enum DeviceAndProfileClasses : uint
     {
-        InputDevice = 120811122u,
+        InputDevice = 1935896178u,
         DisplayDevice = 1835955314u,
         OutputDevice = 1886549106u,
         DeviceLink = 1818848875u,
@@ -51,7 +51,7 @@ namespace ClientPlatform
 
     public enum DeviceClasses : uint
     {
-        InputDevice = 120811122u,
+        InputDevice = 1935896178u,
         DisplayDevice = 1835955314u,
         OutputDevice = 1886549106u,
     }

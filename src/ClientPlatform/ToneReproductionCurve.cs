@@ -28,7 +28,7 @@ namespace ClientPlatform
             curvePoints = new ushort[count];
             for (int iii = 0; iii < count; iii++)
             {
-                float input = (float)iii / count;
+                float input = (float)iii / (count - 1);
                 curvePoints[iii] = Convert.ToUInt16(Math.Round(65535 * Math.Pow((double)input, 2.2)));
             }
         }

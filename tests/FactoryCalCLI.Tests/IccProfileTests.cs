@@ -24,7 +24,8 @@ namespace FactoryCalCLI.Tests
         public void SrgbProfileIsAWellFormedV2DisplayProfile()
         {
             string path = Path.Combine(TestDisplay.NewFolder(), "sRGB.icm");
-            ICC_Creator.ICC_FromICC_Data(ICC_Creator.Get_sRGB_ICC_Struct()).WriteProfile(path);
+            var profile = ICC_Creator.ICC_FromICC_Data(ICC_Creator.Get_sRGB_ICC_Struct());
+            profile.WriteProfile(path);
 
             var bytes = File.ReadAllBytes(path);
             Assert.Equal((uint)bytes.Length, ReadUInt(bytes, 0));
@@ -58,6 +59,26 @@ namespace FactoryCalCLI.Tests
                 Assert.Equal(d50[component], sum, 3);
             }
             Assert.Equal(0.2225, ReadFixed(bytes, tags["rXYZ"] + 12), 3);
+
+            // s15Fixed16: two's complement steps of 1/65536, negative adaptation entries included
+            Assert.Equal(Math.Round((float)D50.X * 65536.0), (int)ReadUInt(bytes, tags["wtpt"] + 8));
+            var chad = profile.chadTag.GetCurrentMatrix();
+            var expected = new[] { chad.RowX.X, chad.RowX.Y, chad.RowX.Z, chad.RowY.X, chad.RowY.Y, chad.RowY.Z, chad.RowZ.X, chad.RowZ.Y, chad.RowZ.Z };
+            Assert.Contains(expected, value => value < 0);
+            for (int i = 0; i < 9; i++)
+                Assert.Equal(Math.Round((float)expected[i] * 65536.0), (int)ReadUInt(bytes, tags["chad"] + 8 + 4 * i));
+        }
+
+        [Fact]
+        public void DefaultCurveAndInputClassFollowTheIccSpecification()
+        {
+            var curve = new ToneReproductionCurve(RGBW.Red).TagData;
+            Assert.Equal(11u, ReadUInt(curve, 8));
+            Assert.Equal(0xFFFF, curve[12 + 2 * 10] << 8 | curve[13 + 2 * 10]);
+            Assert.Equal(0, curve[12] << 8 | curve[13]);
+
+            Assert.Equal("scnr", Encoding.ASCII.GetString(BitEndianConverter.GetBytes((uint)DeviceAndProfileClasses.InputDevice, false)));
+            Assert.Equal("scnr", Encoding.ASCII.GetString(BitEndianConverter.GetBytes((uint)DeviceClasses.InputDevice, false)));
         }
 
         [Fact]
