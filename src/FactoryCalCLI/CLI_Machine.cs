@@ -120,6 +120,7 @@ namespace FactoryCalCLI
             MonitorSerial = updatedMonitor.MonitorSerial;
             IsBuiltIn = updatedMonitor.IsBuiltIn;
             BacklightMinutes = updatedMonitor.BacklightMinutes;
+            SelectedProfileID = updatedMonitor.SelectedProfileID;
 
             // Trims from the end so surviving entries keep their indices; added entries start as
             // constructor defaults before being overwritten below.

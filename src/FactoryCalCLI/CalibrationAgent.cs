@@ -126,9 +126,9 @@ namespace FactoryCalCLI
 
                     for (int i = 0; i < ramp.Red.Length; i++)
                     {
-                        ramp.Red[i] = (ushort)Math.Round(filteredRampsYVals1[i]);
-                        ramp.Green[i] = (ushort)Math.Round(filteredRampsYVals2[i]);
-                        ramp.Blue[i] = (ushort)Math.Round(filteredRampsYVals3[i]);
+                        ramp.Red[i] = (ushort)Math.Round(Math.Max(0, Math.Min(filteredRampsYVals1[i], 65535)));
+                        ramp.Green[i] = (ushort)Math.Round(Math.Max(0, Math.Min(filteredRampsYVals2[i], 65535)));
+                        ramp.Blue[i] = (ushort)Math.Round(Math.Max(0, Math.Min(filteredRampsYVals3[i], 65535)));
                     }
 
                     using (var myWriter = new StreamWriter(fileName))

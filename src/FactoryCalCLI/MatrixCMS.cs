@@ -23,6 +23,7 @@ namespace FactoryCalCLI
         
         public MatrixCMS(double[,] matrix)
         {
+            this.origMatrix = (double[,])matrix.Clone();
             if (matrix.GetLength(0) == 3 && matrix.GetLength(1) == 3)
                 Array.Copy(matrix, 0, this.Matrix, 0, matrix.Length);
             else

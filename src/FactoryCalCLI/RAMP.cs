@@ -114,7 +114,14 @@ namespace FactoryCalCLI
 
         public override int GetHashCode()
         {
-            return Red.GetHashCode() ^ Green.GetHashCode() ^ Blue.GetHashCode();
+            var hash = new HashCode();
+            for (int i = 0; i < RampSize; i++)
+            {
+                hash.Add(Red[i]);
+                hash.Add(Green[i]);
+                hash.Add(Blue[i]);
+            }
+            return hash.ToHashCode();
         }
 
         public override bool Equals(object obj)

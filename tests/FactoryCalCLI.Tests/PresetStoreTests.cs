@@ -54,6 +54,7 @@ namespace FactoryCalCLI.Tests
             Assert.Equal((WhitePointTargets.Custom, 0.31, 0.33), (readPreset.White.WhitePoint, readPreset.White.x, readPreset.White.y));
             Assert.Equal(("DCI_P3", 0.68, 0.265, 0.06), (readPreset.GamutTarget.Name, readPreset.GamutTarget.Red.x, readPreset.GamutTarget.Green.x, readPreset.GamutTarget.Blue.y));
             Assert.Equal(preset.Matrix.Matrix, readPreset.Matrix.Matrix);
+            Assert.Equal(preset.Matrix.Matrix, readPreset.Matrix.GetOrigMatix());
             Assert.True(ramp == readPreset.PostRamp);
             Assert.Equal(new[] { 16, 18 }, readPreset.DDC_Controls.Keys);
             Assert.Equal(70, readPreset.DDC_Controls[18]);
@@ -75,7 +76,7 @@ namespace FactoryCalCLI.Tests
             var store = new XML_DataStore();
             store.Monitors.AddRange(new[] { kept, updated });
 
-            var incoming = new XML_Monitor() { MonitorID = 2, Name = "New", BacklightMinutes = 5 };
+            var incoming = new XML_Monitor() { MonitorID = 2, Name = "New", BacklightMinutes = 5, SelectedProfileID = 8 };
             incoming.CalibrationPresets.AddRange(new[] { MakePreset(9, CalibrationIntent.PrePress), MakePreset(8, CalibrationIntent.DCI) });
             var added = new XML_Monitor() { MonitorID = 5, Name = "Added" };
             var data = new XML_DataStore() { Stamp = 3 };
@@ -84,7 +85,7 @@ namespace FactoryCalCLI.Tests
             store.CopyFrom(data);
 
             Assert.Equal(new[] { kept, updated, added }, store.Monitors);
-            Assert.Equal(("Kept", "New", 5u), (kept.Name, updated.Name, updated.BacklightMinutes));
+            Assert.Equal(("Kept", "New", 5u, 8), (kept.Name, updated.Name, updated.BacklightMinutes, updated.SelectedProfileID));
             Assert.Equal(new[] { 9, 8 }, updated.CalibrationPresets.Select(preset => preset.ProfileID));
             Assert.Same(firstPreset, updated.CalibrationPresets[0]);
             Assert.Equal(WhitePointTargets.D50_5003k, firstPreset.White.WhitePoint);

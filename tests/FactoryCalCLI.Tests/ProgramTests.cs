@@ -52,6 +52,13 @@ namespace FactoryCalCLI.Tests
             foreach (var ramp in ramps)
                 for (int i = 64; i <= 192; i++)
                     Assert.True(ramp[i] > i * 257, "step " + i);
+
+            // a red that stops rising at 60 % drive: the smoothed ramp ends stay within 0..65535
+            string clippedInput = TestDisplay.WriteDcd(folder, TestDisplay.Make(redClip: 0.6));
+            string clippedOutput = Path.Combine(folder, "clipped.txt");
+            TestDisplay.RunMain("/input", clippedInput, "/output", clippedOutput, "/eotf", "Gamma", "2.2");
+            TestDisplay.ReadMatrixRamp(clippedOutput, out matrix, out ramps);
+            Assert.True(ramps[0][253] > ramps[0][250] && ramps[0][2] < ramps[0][5], "red ramp ends");
         }
 
         [Fact]

@@ -13,14 +13,14 @@ namespace FactoryCalCLI.Tests
     /// </summary>
     internal static class TestDisplay
     {
-        public static FactoryCalData Make(double gamma = 2.2, double blueGain = 1, double peakY = 200, double blackY = 0.2)
+        public static FactoryCalData Make(double gamma = 2.2, double blueGain = 1, double peakY = 200, double blackY = 0.2, double redClip = 1)
         {
             var gamut = CalGamut.GetD65();
             var black = new XYZ(gamut.White.x / gamut.White.y * blackY, blackY, (1 - gamut.White.x - gamut.White.y) / gamut.White.y * blackY);
             Func<double, double, double, double, XYZ> reading = (r, g, b, level) =>
             {
-                var full = gamut.GetXYZ(new LinearRGB(r, g, b * blueGain));
                 double scale = peakY * Math.Pow(level, gamma);
+                var full = gamut.GetXYZ(new LinearRGB(r * Math.Pow(Math.Min(level, redClip) / level, gamma), g, b * blueGain));
                 return new XYZ(black.X + full.Xn * scale, black.Y + full.Yn * scale, black.Z + full.Zn * scale);
             };
             Func<double, double, double, IxyY[]> ramp = (r, g, b) =>
