@@ -27,7 +27,7 @@ namespace FactoryCalCLI
             data.CustomGamut.Green = GetADLPoint(green);
             data.CustomGamut.Blue = GetADLPoint(blue);
             data.CustomWhitePoint = GetADLPoint(white);
-            data.Feature = data.Feature | 2 | 1;
+            data.Feature = data.Feature | (int)ADL_Gamut_Feature.ADL_CUSTOM_GAMUT | (int)ADL_Gamut_Feature.ADL_CUSTOM_WHITE_POINT;
         }
 
         public static ADLRegammaEx RampToADLRamp(RAMP rampData)
@@ -39,7 +39,7 @@ namespace FactoryCalCLI
 
             for (int i = 0; i < rampData.Red.Length; i++)
             {
-                double nX = (double)i / (double)(rampData.Red.Length - 1);
+                double nX = i / (double)(rampData.Red.Length - 1);
                 xPoints.Add(nX);
                 double red = rampData.Red[i] / 65535.0;
                 double green = rampData.Green[i] / 65535.0;
@@ -55,7 +55,7 @@ namespace FactoryCalCLI
 
             var returnData = new ADLRegammaEx();
 
-            returnData.Feature = 16;
+            returnData.Feature = (int)ADL_Regamma_Feature.ADL_USE_GAMMA_RAMP;
             returnData.gamma.gamma = new ushort[3 * Consts.ADL_RAMPSIZE];
 
 
@@ -63,8 +63,8 @@ namespace FactoryCalCLI
             {
                 double nX = Cal.CalIO.Gamma_sRGB.sRGB_Encode(i / 255.0);
                 returnData.gamma.gamma[i] = leagalizeVal(rSpline.Interpolate(nX));
-                returnData.gamma.gamma[i + 256] = leagalizeVal(gSpline.Interpolate(nX));
-                returnData.gamma.gamma[i + 256 + 256] = leagalizeVal(bSpline.Interpolate(nX));
+                returnData.gamma.gamma[i + Consts.ADL_RAMPSIZE] = leagalizeVal(gSpline.Interpolate(nX));
+                returnData.gamma.gamma[i + Consts.ADL_RAMPSIZE + Consts.ADL_RAMPSIZE] = leagalizeVal(bSpline.Interpolate(nX));
             }
 
 
@@ -73,8 +73,7 @@ namespace FactoryCalCLI
 
         private static ushort leagalizeVal(double val)
         {
-            double lVal = Math.Max(0, Math.Min(val, 1)) * 65535.0;
-            return (ushort)lVal;
+            return (ushort)(Math.Max(0, Math.Min(val, 1)) * 65535.0);
         }
 
         private static ADLPoint GetADLPoint(IxyYn point)
