@@ -31,7 +31,7 @@ namespace FactoryCalCLI
                 options.GamutCoordinates.ProcessGamutUpdate();
             }
 
-            var storeLevel = new TargetingInfo(displayChar, true, false, options);
+            var targetingInfo = new TargetingInfo(displayChar, true, false, options);
 
             ulong index8 = 0;
             CubeLUT_Point node = null;
@@ -50,11 +50,11 @@ namespace FactoryCalCLI
                 
                 myLUT = new CubeLUT_Control_Virtual(GetDefault());
                 targetMode = TargetingMode.Ramp;                    
-                RetargetLutManager.SetAutoCubeRangeForProfile(myLUT, storeLevel, GetDefault().GetActiveBitIndexesAsShorts());
+                RetargetLutManager.SetAutoCubeRangeForProfile(myLUT, targetingInfo, GetDefault().GetActiveBitIndexesAsShorts());
 
                 for (int nStep = 0; nStep < 256; nStep++)
                 {
-                    index8 = ColorspacePublic.EncodeRGB_Index((ushort)((byte)nStep), (ushort)((byte)nStep), (ushort)((byte)nStep));
+                    index8 = ColorspacePublic.EncodeRGB_Index((ushort)nStep, (ushort)nStep, (ushort)nStep);
                     node = myLUT.GetBy8BitIndex(index8);
                 }
 
@@ -100,13 +100,13 @@ namespace FactoryCalCLI
                 else
                 {
                     //Savitzky-Golay filter
-                    var filteredRampsYVals1 = new double[ramp.Red.Length];
-                    var filteredRampsYVals2 = new double[ramp.Red.Length];
-                    var filteredRampsYVals3 = new double[ramp.Red.Length];
+                    var filteredRed = new double[ramp.Red.Length];
+                    var filteredGreen = new double[ramp.Red.Length];
+                    var filteredBlue = new double[ramp.Red.Length];
                     var xData = new double[ramp.Red.Length];
-                    var yData1 = new double[ramp.Red.Length];
-                    var yData2 = new double[ramp.Red.Length];
-                    var yData3 = new double[ramp.Red.Length];
+                    var redValues = new double[ramp.Red.Length];
+                    var greenValues = new double[ramp.Red.Length];
+                    var blueValues = new double[ramp.Red.Length];
 
                     for (int i = 0; i < ramp.Red.Length; i++)
                     {
@@ -115,20 +115,20 @@ namespace FactoryCalCLI
 
                     for (int i = 0; i < ramp.Red.Length; i++)
                     {
-                        yData1[i] = ramp.Red[i];
-                        yData2[i] = ramp.Green[i];
-                        yData3[i] = ramp.Blue[i];
+                        redValues[i] = ramp.Red[i];
+                        greenValues[i] = ramp.Green[i];
+                        blueValues[i] = ramp.Blue[i];
                     }
 
-                    SavGolay.Filter(xData, yData1, ref filteredRampsYVals1);
-                    SavGolay.Filter(xData, yData2, ref filteredRampsYVals2);
-                    SavGolay.Filter(xData, yData3, ref filteredRampsYVals3);
+                    SavGolay.Filter(xData, redValues, ref filteredRed);
+                    SavGolay.Filter(xData, greenValues, ref filteredGreen);
+                    SavGolay.Filter(xData, blueValues, ref filteredBlue);
 
                     for (int i = 0; i < ramp.Red.Length; i++)
                     {
-                        ramp.Red[i] = (ushort)Math.Round(Math.Max(0, Math.Min(filteredRampsYVals1[i], 65535)));
-                        ramp.Green[i] = (ushort)Math.Round(Math.Max(0, Math.Min(filteredRampsYVals2[i], 65535)));
-                        ramp.Blue[i] = (ushort)Math.Round(Math.Max(0, Math.Min(filteredRampsYVals3[i], 65535)));
+                        ramp.Red[i] = (ushort)Math.Round(Math.Max(0, Math.Min(filteredRed[i], 65535)));
+                        ramp.Green[i] = (ushort)Math.Round(Math.Max(0, Math.Min(filteredGreen[i], 65535)));
+                        ramp.Blue[i] = (ushort)Math.Round(Math.Max(0, Math.Min(filteredBlue[i], 65535)));
                     }
 
                     using (var myWriter = new StreamWriter(fileName))
@@ -196,9 +196,9 @@ namespace FactoryCalCLI
 
                 }, out inverseMatrixData);
 
-                for (int nStep = 0; nStep < 256; nStep++)
+                for (int nStep = 0; nStep < RAMP.RampSize; nStep++)
                 {
-                    index8 = ColorspacePublic.EncodeRGB_Index((ushort)((byte)nStep), (ushort)((byte)nStep), (ushort)((byte)nStep));
+                    index8 = ColorspacePublic.EncodeRGB_Index((ushort)nStep, (ushort)nStep, (ushort)nStep);
                     node = myLUT.GetBy8BitIndex(index8);
 
                     //https://www.colour-science.org/apply-matrix-colour-correction/
@@ -213,17 +213,17 @@ namespace FactoryCalCLI
                     double dGreen = Math.Max(0, Math.Min(Gamma_sRGB.sRGB_Encode(newDataApplyMatrix.Item2), 1));
                     double dBlue = Math.Max(0, Math.Min(Gamma_sRGB.sRGB_Encode(newDataApplyMatrix.Item3), 1));
 
-                    newRamp.Red[nStep] = (ushort)((double)dRed * 65535);
-                    newRamp.Green[nStep] = (ushort)((double)dGreen * 65535);
-                    newRamp.Blue[nStep] = (ushort)((double)dBlue * 65535);
+                    newRamp.Red[nStep] = (ushort)(dRed * 65535);
+                    newRamp.Green[nStep] = (ushort)(dGreen * 65535);
+                    newRamp.Blue[nStep] = (ushort)(dBlue * 65535);
                 }
             }
             else
             {
                 List<double> yPoints = new List<double>();
-                for (int nStep = 0; nStep < 256; nStep++)
+                for (int nStep = 0; nStep < RAMP.RampSize; nStep++)
                 {
-                    index8 = ColorspacePublic.EncodeRGB_Index((ushort)((byte)nStep), (ushort)((byte)nStep), (ushort)((byte)nStep));
+                    index8 = ColorspacePublic.EncodeRGB_Index((ushort)nStep, (ushort)nStep, (ushort)nStep);
                     node = myLUT.GetBy8BitIndex(index8);
                     newRamp.Red[nStep] = GetRampVal(node.Red);
                     newRamp.Green[nStep] = GetRampVal(node.Green);
@@ -299,7 +299,7 @@ namespace FactoryCalCLI
             double yMin = maxY * _0Perc.Yn;
             for (int i = 0; i < 1024; i++)
             {
-                double tempVal = gamma.EOTF((double)i / 1023.0, yMin, maxY);
+                double tempVal = gamma.EOTF(i / 1023.0, yMin, maxY);
                 ramps.RedRamp[i] = (ushort)Math.Round(tempVal * 65535.0);
                 ramps.GreenRamp[i] = (ushort)Math.Round(tempVal * 65535.0);
                 ramps.BlueRamp[i] = (ushort)Math.Round(tempVal * 65535.0);
@@ -330,7 +330,7 @@ namespace FactoryCalCLI
             BitArray subset = new BitArray(maxCount, false);
             for (int i = 0; i < numPoints; i++)
             {
-                int index = (int)Math.Ceiling((((double)i) / (numPoints - 1.0)) * (maxCount - 1));
+                int index = (int)Math.Ceiling((i / (numPoints - 1.0)) * (maxCount - 1));
                 subset[index] = true;
             }
 
