@@ -358,7 +358,7 @@ namespace FactoryCalCLI
             }
             set
             {
-                Dictionary<int, int> dLCs = new Dictionary<int, int>();
+                Dictionary<int, int> ddcControls = new Dictionary<int, int>();
                 if ( value != null )
                 {
                     foreach ( XmlKeyValueNode kV in value )
@@ -370,7 +370,7 @@ namespace FactoryCalCLI
 
                             // Dictionary.Add throws on a repeated key and the catch turns that
                             // into a skip, so the first occurrence wins.
-                            dLCs.Add( key, val );
+                            ddcControls.Add( key, val );
                         }
                         catch
                         {
@@ -378,7 +378,7 @@ namespace FactoryCalCLI
                         }
                     }
                 }
-                this.DDC_Controls = dLCs;
+                this.DDC_Controls = ddcControls;
             }
         }
 

@@ -24,7 +24,7 @@ namespace FactoryCalCLI
             var minRampPoint = sourceData.First(point => point.Index == minGrayColorIndex);
             var subtract = minRampPoint.XYZ;
 
-            var black = sourceData.First(point => point.Index == Colorspace.EncodeRGB_Index(peakLevel, peakLevel, peakLevel)).XYZ;
+            var peakWhite = sourceData.First(point => point.Index == Colorspace.EncodeRGB_Index(peakLevel, peakLevel, peakLevel)).XYZ;
             matrices[0] = new MultiMatrixLevel();
 
             for (int i = 1; i < grays.Length; i++)
@@ -34,9 +34,9 @@ namespace FactoryCalCLI
                 var redIndex = Colorspace.EncodeRGB_Index(grayLevel, subtractLevel, subtractLevel);
                 var greenIndex = Colorspace.EncodeRGB_Index(subtractLevel, grayLevel, subtractLevel);
                 var blueIndex = Colorspace.EncodeRGB_Index(subtractLevel, subtractLevel, grayLevel);
-                var miscIndex1 = Colorspace.EncodeRGB_Index(subtractLevel, grayLevel, grayLevel);
-                var miscIndex2 = Colorspace.EncodeRGB_Index(grayLevel, subtractLevel, grayLevel);
-                var miscIndex3 = Colorspace.EncodeRGB_Index(grayLevel, grayLevel, subtractLevel);
+                var cyanIndex = Colorspace.EncodeRGB_Index(subtractLevel, grayLevel, grayLevel);
+                var magentaIndex = Colorspace.EncodeRGB_Index(grayLevel, subtractLevel, grayLevel);
+                var yellowIndex = Colorspace.EncodeRGB_Index(grayLevel, grayLevel, subtractLevel);
 
                 var white = sourceData.First(point => point.Index == whiteIndex).XYZ - subtract;
                 var red = sourceData.First(point => point.Index == redIndex).XYZ - subtract;

@@ -41,8 +41,8 @@ namespace FactoryCalCLI
                             ushort bluePoint = activeBitIndexes[blue];
 
                             ulong colorspaceIndex = Colorspace.EncodeRGB_Index(redPoint, greenPoint, bluePoint);
-                            var point_A = cube.LUT[colorspaceIndex];
-                            stream.WriteLine($"{(int)Math.Round(point_A.Red / 100d * maxValue)} {(int)Math.Round(point_A.Green / 100d * maxValue)} {(int)Math.Round(point_A.Blue / 100d * maxValue)}");
+                            var point = cube.LUT[colorspaceIndex];
+                            stream.WriteLine($"{(int)Math.Round(point.Red / 100d * maxValue)} {(int)Math.Round(point.Green / 100d * maxValue)} {(int)Math.Round(point.Blue / 100d * maxValue)}");
                         }
                     }
                 }
