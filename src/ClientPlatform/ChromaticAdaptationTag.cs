@@ -61,8 +61,7 @@ namespace ClientPlatform
 
             foreach (double value in GetArrayOfMatrix(BuildBradfordMatrix(MeasuredWhite_X, MeasuredWhite_Y, MeasuredWhite_Z, D50.X, D50.Y, D50.Z)))
             {
-                float floatValue = (float)value;
-                bytes.AddRange(ICC_Number_Format.ConvertTo_s15Fixed16(floatValue));
+                bytes.AddRange(ICC_Number_Format.ConvertTo_s15Fixed16((float)value));
             }
 
             return bytes.ToArray();

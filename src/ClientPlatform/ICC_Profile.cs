@@ -107,9 +107,9 @@ namespace ClientPlatform
             List<byte> bodyBytes = new List<byte>();
             tableBytes.AddRange(BitEndianConverter.GetBytes(Convert.ToUInt32(_Tags.Count), false));
             // Each tag occupies 12 bytes + 4 more for the tag count.
-            uint nineBytePadding = (uint)(12 * _Tags.Count + 4);
-            uint padding = (nineBytePadding % 4 == 0 ? 0 : 4 - (nineBytePadding % 4));
-            uint startPosition = 128 + nineBytePadding + padding;
+            uint tagTableSize = (uint)(12 * _Tags.Count + 4);
+            uint padding = (tagTableSize % 4 == 0 ? 0 : 4 - (tagTableSize % 4));
+            uint startPosition = 128 + tagTableSize + padding;
 
             foreach (ICC_Tag tag in _Tags)
             {

@@ -29,7 +29,7 @@ namespace ClientPlatform
             for (int iii = 0; iii < count; iii++)
             {
                 float input = (float)iii / (count - 1);
-                curvePoints[iii] = Convert.ToUInt16(Math.Round(65535 * Math.Pow((double)input, 2.2)));
+                curvePoints[iii] = Convert.ToUInt16(Math.Round(65535 * Math.Pow(input, 2.2)));
             }
         }
 

@@ -15,15 +15,15 @@ namespace ClientPlatform
 
                 try
                 {
-                    int lengthOfCOMCommand = Marshal.SizeOf(tType);
-                    if (lengthOfCOMCommand > 0)
+                    int objectSize = Marshal.SizeOf(tType);
+                    if (objectSize > 0)
                     {
-                        if (buffer.Length < lengthOfCOMCommand)
+                        if (buffer.Length < objectSize)
                             throw new Exception(String.Format("Buffer smaller than needed for creation of object of type {0}", tType));
-                        pointerToBytes = Marshal.AllocHGlobal(lengthOfCOMCommand);
+                        pointerToBytes = Marshal.AllocHGlobal(objectSize);
                         if (pointerToBytes != IntPtr.Zero)
                         {
-                            Marshal.Copy(buffer, 0, pointerToBytes, lengthOfCOMCommand);
+                            Marshal.Copy(buffer, 0, pointerToBytes, objectSize);
                             retVal = (T)Marshal.PtrToStructure(pointerToBytes, tType);
                         }
                         else

@@ -10,20 +10,20 @@ namespace ClientPlatform
 
         public static XYZ_Matrix MatrixMult(XYZ_Matrix Left, XYZ_Matrix Right)
         {
-            XYZ_Matrix MatrixRight = new XYZ_Matrix();
-            MatrixRight.RowX.X = Left.RowX.X * Right.RowX.X + Left.RowX.Y * Right.RowY.X + Left.RowX.Z * Right.RowZ.X;
-            MatrixRight.RowX.Y = Left.RowX.X * Right.RowX.Y + Left.RowX.Y * Right.RowY.Y + Left.RowX.Z * Right.RowZ.Y;
-            MatrixRight.RowX.Z = Left.RowX.X * Right.RowX.Z + Left.RowX.Y * Right.RowY.Z + Left.RowX.Z * Right.RowZ.Z;
+            XYZ_Matrix MatrixProduct = new XYZ_Matrix();
+            MatrixProduct.RowX.X = Left.RowX.X * Right.RowX.X + Left.RowX.Y * Right.RowY.X + Left.RowX.Z * Right.RowZ.X;
+            MatrixProduct.RowX.Y = Left.RowX.X * Right.RowX.Y + Left.RowX.Y * Right.RowY.Y + Left.RowX.Z * Right.RowZ.Y;
+            MatrixProduct.RowX.Z = Left.RowX.X * Right.RowX.Z + Left.RowX.Y * Right.RowY.Z + Left.RowX.Z * Right.RowZ.Z;
 
-            MatrixRight.RowY.X = Left.RowY.X * Right.RowX.X + Left.RowY.Y * Right.RowY.X + Left.RowY.Z * Right.RowZ.X;
-            MatrixRight.RowY.Y = Left.RowY.X * Right.RowX.Y + Left.RowY.Y * Right.RowY.Y + Left.RowY.Z * Right.RowZ.Y;
-            MatrixRight.RowY.Z = Left.RowY.X * Right.RowX.Z + Left.RowY.Y * Right.RowY.Z + Left.RowY.Z * Right.RowZ.Z;
+            MatrixProduct.RowY.X = Left.RowY.X * Right.RowX.X + Left.RowY.Y * Right.RowY.X + Left.RowY.Z * Right.RowZ.X;
+            MatrixProduct.RowY.Y = Left.RowY.X * Right.RowX.Y + Left.RowY.Y * Right.RowY.Y + Left.RowY.Z * Right.RowZ.Y;
+            MatrixProduct.RowY.Z = Left.RowY.X * Right.RowX.Z + Left.RowY.Y * Right.RowY.Z + Left.RowY.Z * Right.RowZ.Z;
 
-            MatrixRight.RowZ.X = Left.RowZ.X * Right.RowX.X + Left.RowZ.Y * Right.RowY.X + Left.RowZ.Z * Right.RowZ.X;
-            MatrixRight.RowZ.Y = Left.RowZ.X * Right.RowX.Y + Left.RowZ.Y * Right.RowY.Y + Left.RowZ.Z * Right.RowZ.Y;
-            MatrixRight.RowZ.Z = Left.RowZ.X * Right.RowX.Z + Left.RowZ.Y * Right.RowY.Z + Left.RowZ.Z * Right.RowZ.Z;
+            MatrixProduct.RowZ.X = Left.RowZ.X * Right.RowX.X + Left.RowZ.Y * Right.RowY.X + Left.RowZ.Z * Right.RowZ.X;
+            MatrixProduct.RowZ.Y = Left.RowZ.X * Right.RowX.Y + Left.RowZ.Y * Right.RowY.Y + Left.RowZ.Z * Right.RowZ.Y;
+            MatrixProduct.RowZ.Z = Left.RowZ.X * Right.RowX.Z + Left.RowZ.Y * Right.RowY.Z + Left.RowZ.Z * Right.RowZ.Z;
 
-            return MatrixRight;
+            return MatrixProduct;
         }
 
         public static XYZ_Matrix GetBradfordMa_Matrix()
