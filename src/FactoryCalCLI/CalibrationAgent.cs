@@ -66,8 +66,8 @@ namespace FactoryCalCLI
                 node = myLUT.GetBy8BitIndex(index8);
             }
 
-            xyYnPoint x0, x100, red, green, blue;
-            RetargetLutManager.BuildVirtualLut(displayChar, myLUT, options, targetMode, "", out red, out green, out blue, out x100, out x0);
+            xyYnPoint black, white, red, green, blue;
+            RetargetLutManager.BuildVirtualLut(displayChar, myLUT, options, targetMode, "", out red, out green, out blue, out white, out black);
 
             var ramp = RAMP.GetDefaultRamp();
             var finalMatrix = new MatrixCMS();
@@ -146,9 +146,9 @@ namespace FactoryCalCLI
                 }
             }
 
-            var colorant = GetICCData(x100, x0, red, green, blue, options.GammaController, displayChar.PeakReading.Y, modelName);
+            var profile = GetICCData(white, black, red, green, blue, options.GammaController, displayChar.PeakReading.Y, modelName);
             var iccFileName = Path.GetFileNameWithoutExtension(fileName);
-            File.WriteAllBytes(Path.Combine(Path.GetDirectoryName(fileName), iccFileName + ".icm"), colorant.GetBytes());
+            File.WriteAllBytes(Path.Combine(Path.GetDirectoryName(fileName), iccFileName + ".icm"), profile.GetBytes());
         }
 
         private static void BuildMatrixAndRamps(bool useNativeGamut, bool isDegammaRamp, CubeLUT_Control_Virtual myLUT, ref ulong index8, ref CubeLUT_Point node, ref RAMP newRamp, MatrixCMS finalMatrix)
@@ -269,16 +269,16 @@ namespace FactoryCalCLI
             }
         }
 
-        private static ICC_Profile GetICCData(xyYnPoint _100Perc, xyYnPoint _0Perc, xyYnPoint red, xyYnPoint green, xyYnPoint blue, IGammaFormula gamma, double maxY, string monitorName)
+        private static ICC_Profile GetICCData(xyYnPoint white, xyYnPoint black, xyYnPoint red, xyYnPoint green, xyYnPoint blue, IGammaFormula gamma, double maxY, string monitorName)
         {
             var colorant = new ICC_Colorant_Data
             {
-                White_X = (float)_100Perc.Xn,
-                White_Y = (float)_100Perc.Yn,
-                White_Z = (float)_100Perc.Zn, 
-                Black_X = (float)_0Perc.Xn,
-                Black_Y = (float)_0Perc.Yn,
-                Black_Z = (float)_0Perc.Zn,
+                White_X = (float)white.Xn,
+                White_Y = (float)white.Yn,
+                White_Z = (float)white.Zn, 
+                Black_X = (float)black.Xn,
+                Black_Y = (float)black.Yn,
+                Black_Z = (float)black.Zn,
                 Red_X = (float)red.Xn,
                 Red_Y = (float)red.Yn,
                 Red_Z = (float)red.Zn,
@@ -296,7 +296,7 @@ namespace FactoryCalCLI
                 GreenRamp = new ushort[1024],
                 BlueRamp = new ushort[1024],
             };
-            double yMin = maxY * _0Perc.Yn;
+            double yMin = maxY * black.Yn;
             for (int i = 0; i < 1024; i++)
             {
                 double tempVal = gamma.EOTF(i / 1023.0, yMin, maxY);

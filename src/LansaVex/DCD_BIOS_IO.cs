@@ -44,8 +44,7 @@ namespace LansaVex
         {
             try
             {
-                byte[] oemTable = null;
-                oemTable = FirmwareTable.GetTable(FirmwareTable.Provider.ACPI, "OEM1");
+                byte[] oemTable = FirmwareTable.GetTable(FirmwareTable.Provider.ACPI, "OEM1");
                 if (oemTable != null)
                 {
                     AppLogger.WriteDebugMessage(UI_IO_DebugDevice.Terminal, "OEM1 Table Found");
